@@ -19,6 +19,7 @@ public static class Scenes
 	public static void Start(string scene = "Level", float diff = 1f, bool endless = false, float sensitivity = 0.5f)
 	{
 		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+		Time.time = 0;
 		PlayerPrefs.SetFloat("Diff", diff);
 		PlayerPrefs.SetInt("Endless", endless ? 1 : 0);
 		PlayerPrefs.SetFloat("MouseSensitivity", sensitivity);
@@ -258,12 +259,12 @@ public static class Scenes
 		var root = Make("Turret" + name, null, place).transform;
 		Make("Image", Make("Canvas", root, Vector3.up * 2).transform, Vector3.zero).AddComponent<Image>();
 		var turret = Make("Turret", root, Vector3.zero);
-		turret.transform.rotation = Quaternion.Euler(new Vector3(0, 180, 0));
 		Sphere(turret, 1, false);
 		var gun = Make("Gun", turret.transform, Vector3.zero);
 		gun.AddComponent<AudioSource>();
 		var muzzle = Make("Muzzle", gun.transform, new Vector3(0, 0, 1.5f));
 		Add<TurretGunController>(gun, g => { g.projectilePrefab = turretShot; g.projectileSpawnPlace = muzzle; g.cooldown = 2; });
+		turret.transform.rotation = Quaternion.Euler(new Vector3(0, 90, 0));
 		return Add<EnemyController>(turret, e => { e.health = 100; e.range = 25; e.disabledPrefab = disabled; });
 	}
 }
