@@ -28,6 +28,15 @@ static class Game
 	public static void Press(KeyCode key) => Scenes.Play(() => Input.keysDown.Add(key), Frame);
 	public static void Fire(float seconds) => Scenes.Play(() => Input.leftButton = true, seconds);
 	public static void Shoot(KeyCode weapon) { Press(weapon); Fire(Frame); }
+
+	/// <summary>The main menu comes that many seconds later, and not before.</summary>
+	public static void MenuAfter(float seconds)
+	{
+		Scenes.Run(seconds - 0.1f);
+		Assert.Equal("Level", Engine.sceneName);
+		Scenes.Run(0.2f);
+		Assert.Equal("MainMenu", Engine.sceneName);
+	}
 	public static void Forward(float seconds) => Scenes.Play(() => Input.axes["Vertical"] = 1, seconds);
 }
 
@@ -265,10 +274,7 @@ public class JobTests
 		Assert.Matches(@"^You lost\.\.\. \nFinal score: 6\nYou enabled all four shield generator in: 1\.0\d seconds$", Game.Text("LostText"));
 		Assert.Equal(6f, PlayerPrefs.GetFloat("Cats"));
 		Assert.Equal(1f, Game.Find<Image>("LostScene").color.a, 1);
-		Scenes.Run(2.9f);
-		Assert.Equal("Level", Engine.sceneName);
-		Scenes.Run(0.2f);
-		Assert.Equal("MainMenu", Engine.sceneName);
+		Game.MenuAfter(3);
 	}
 
 	[Fact]
@@ -280,10 +286,7 @@ public class JobTests
 		Scenes.Run(1.6f);
 		Assert.Equal("Congratulations!\nYou successfully stopped the Quantum Supremeowcy!\nScore: 153", Game.Text("LostText"));
 		Assert.Equal(153f, PlayerPrefs.GetFloat("Cats"));
-		Scenes.Run(4.9f);
-		Assert.Equal("Level", Engine.sceneName);
-		Scenes.Run(0.2f);
-		Assert.Equal("MainMenu", Engine.sceneName);
+		Game.MenuAfter(5);
 	}
 
 	[Fact]
