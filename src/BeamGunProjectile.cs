@@ -29,7 +29,6 @@ public class BeamGunProjectile : MonoBehaviour
     /// </summary>
     private void OnTriggerStay(Collider other)
     {
-        PlayerController playerController = FindObjectOfType<PlayerController>();
         if (other.GetComponent<EnemyController>() != null)
         {
             other.GetComponent<EnemyController>().Dot(damage, dotTime, hitPrefab);
