@@ -201,9 +201,9 @@ public class PlayerController : MonoBehaviour
 	/// <summary>
 	/// Boost lengths add up, so picking up two 6 s boosts gives 12 s of faster movement.
 	/// </summary>
-	public void AddSpeed(float speed)
+	public void AddSpeed(float time)
     {
-		speedBoostLength += speed;
+		speedBoostLength += time;
 	}
 
 	public void AddDamageBoost(float time)
