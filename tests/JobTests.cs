@@ -40,7 +40,7 @@ static class Game
 	public static void Forward(float seconds) => Scenes.Play(() => Input.axes["Vertical"] = 1, seconds);
 }
 
-/// <summary>One test a job of ../shared/JOBS.md, through the scripts as the example's scenes join them.</summary>
+/// <summary>One test for each job the game offers, through the scripts as the example's scenes join them.</summary>
 public class JobTests
 {
 	[Fact]
