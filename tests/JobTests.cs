@@ -185,6 +185,8 @@ public class JobTests
 	public void PowerupBobsAndHealsTheOneWhoTouchesIt()
 	{
 		var player = Game.Level();
+		// Clear of where the powerup may spawn, so it is picked up only when the test says.
+		player.transform.position = new Vector3(20, 1, -20);
 		Game.Find<ShieldProcessor>("Generator1").GotHit(200);
 		Scenes.Run(Game.Frame * 2);
 		var powerup = Game.Find<Powerup>();
@@ -216,7 +218,7 @@ public class JobTests
 		Assert.Equal(0f, player.killedCats);
 
 		cat = Game.Find<CatLogic>();
-		cat.transform.position = player.transform.position + new Vector3(0, 0, 4);
+		cat.transform.position = player.transform.position + new Vector3(0, 0.5f, 4);
 		Game.Shoot(KeyCode.Alpha2);
 		Scenes.Run(0.3f);
 		Assert.Equal(1f, player.killedCats);
